@@ -619,9 +619,9 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             // The cast assumes every listed attribute is a party list. A different
                             // type throws, and the catch below logs it and returns whatever was
                             // collected so far.
-                            EntityCollection _entityReference = (EntityCollection)entity.Attributes[attributes[i]];
+                            EntityCollection _partyList = (EntityCollection)entity.Attributes[attributes[i]];
 
-                            foreach (Entity _entity in _entityReference.Entities)
+                            foreach (Entity _entity in _partyList.Entities)
                             {
                                 if (_entity.Contains("partyid"))
                                 {
@@ -678,9 +678,9 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 {
                     if (entity.Attributes.Contains(attributes[i]))
                     {
-                        EntityCollection _entityReference = (EntityCollection)entity.Attributes[attributes[i]];
+                        EntityCollection _partyList = (EntityCollection)entity.Attributes[attributes[i]];
 
-                        foreach (Entity _entity in _entityReference.Entities)
+                        foreach (Entity _entity in _partyList.Entities)
                         {
                             if (_entity.Contains("partyid"))
                             {
