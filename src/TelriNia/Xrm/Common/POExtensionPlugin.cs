@@ -140,15 +140,15 @@ namespace TelriNia.Xrm.Common
         }
 
         /// <summary>
-        /// Returns the stored parameter dictionary itself, not a copy, so the added keys go into
-        /// it; a second call for the same extension throws on the duplicate keys.
+        /// Returns a copy of the stored parameters with the plugin's field names added, so every
+        /// call for the same extension starts from the configured parameters.
         /// </summary>
         protected Dictionary<string, string> ConfigParams(string strExtensionName)
         {
             Dictionary<string, string> dctParams = null;
             if (m_dctParams.ContainsKey(strExtensionName))
             {
-                dctParams = m_dctParams[strExtensionName];
+                dctParams = new Dictionary<string, string>(m_dctParams[strExtensionName]);
             }
             else
             {

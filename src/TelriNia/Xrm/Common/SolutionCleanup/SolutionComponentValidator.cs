@@ -11,10 +11,9 @@ namespace TelriNia.Xrm.Common.SolutionCleanup
     public class SolutionComponentValidator : IPlugin
     {
         /// <summary>
-        /// Static, so every instance overwrites it; the last constructed configuration wins for all
-        /// executions.
+        /// Each registered step has its own instance, and so its own configuration.
         /// </summary>
-        private static string _unsecureConfig;
+        private string _unsecureConfig;
 
         private string _powerPackName;
         private string _entityName;
@@ -34,8 +33,7 @@ namespace TelriNia.Xrm.Common.SolutionCleanup
             var factory = (IOrganizationServiceFactory)serviceProvider.GetService(typeof(IOrganizationServiceFactory));
             var service = factory.CreateOrganizationService(context.UserId);
 
-            // Parsed on every execution, so changes to the static configuration take effect at
-            // once; fields absent from the XML keep earlier values.
+            // Parsed on every execution; fields absent from the XML keep earlier values.
             ParseConfig(_unsecureConfig);
 
             ComponentValidator validator = new ComponentValidator(_powerPackName, _entityName, _nameField, _valueField, _cleanupExtensionMessage);
