@@ -7,7 +7,7 @@ namespace Stubs
 {
     public static class DeviceRegistration
     {
-        public static ClientCredentials LoadOrRegister()
+        public static ClientCredentials NewDeviceCredentials()
         {
             ClientCredentials device = new ClientCredentials();
             device.UserName.UserName = "11" + Guid.NewGuid().ToString("N").Substring(0, 22);

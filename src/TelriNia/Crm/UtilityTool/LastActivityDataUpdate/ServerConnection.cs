@@ -44,7 +44,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
         /// </summary>
         public ClientCredentials GetDeviceCredentials()
         {
-            return DeviceRegistration.LoadOrRegister();
+            return DeviceRegistration.NewDeviceCredentials();
         }
 
         /// <summary>
