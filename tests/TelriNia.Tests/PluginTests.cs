@@ -152,6 +152,11 @@ namespace TelriNia.Tests
             InvalidPluginExecutionException blocked = Assert.Throws<InvalidPluginExecutionException>(() => Validate(validator, true));
             Assert.Equal(new ComponentValidator(null, null, null, null, null).GetErrorMessage("Power Last Activity"), blocked.Message);
             Validate(validator, false);
+
+            // No record answers the cleanup message: nothing reports out-of-date components.
+            InMemoryOrganization org = InMemoryOrganization.Create();
+            org.Create(new Entity("pola_config") { ["pola_name"] = "ActivityConfiguration" });
+            new Pipeline(org).Execute(validator, "Create", "solution", 20, new ParameterCollection(), new ParameterCollection());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
@@ -287,11 +288,11 @@ namespace TelriNia.Xrm.Common
                 {
                     return;
                 }
-                // Runs the extension only when the query asks for the value column, so lookups not
-                // needing a result avoid the work.
+                // Runs the extension only when the query asks for the value column (by name in any
+                // letter case, or through all columns), so lookups not needing a result avoid the work.
                 if (qryexpr.ColumnSet == null
                     || qryexpr.ColumnSet.Columns == null
-                    || !qryexpr.ColumnSet.Columns.Contains(m_strValueFieldName))
+                    || !(qryexpr.ColumnSet.AllColumns || qryexpr.ColumnSet.Columns.Contains(m_strValueFieldName, StringComparer.InvariantCultureIgnoreCase)))
                 {
                     return;
                 }
@@ -318,7 +319,8 @@ namespace TelriNia.Xrm.Common
 
         /// <summary>
         /// Writes the value into the first returned record if any exist; otherwise adds one record
-        /// with an empty id carrying the requested name.
+        /// with an empty id carrying the requested name. A field the configuration does not name is
+        /// left out.
         /// </summary>
         private void AddOutputValue(IPluginExecutionContext ctxt, string strName, string strValue)
         {
@@ -341,8 +343,10 @@ namespace TelriNia.Xrm.Common
             {
                 Entity entForm = new Entity(m_strEntityName);
                 entForm.Id = Guid.Empty;
-                entForm[m_strEntityIdFieldName] = entForm.Id;
-                entForm[m_strNameFieldName] = strName;
+                if (m_strEntityIdFieldName != null)
+                    entForm[m_strEntityIdFieldName] = entForm.Id;
+                if (m_strNameFieldName != null)
+                    entForm[m_strNameFieldName] = strName;
                 entForm[m_strValueFieldName] = strValue;
                 entc.Entities.Add(entForm);
             }

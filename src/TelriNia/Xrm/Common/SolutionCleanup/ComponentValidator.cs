@@ -35,10 +35,12 @@ namespace TelriNia.Xrm.Common.SolutionCleanup
             query.Criteria.AddCondition(_nameField, ConditionOperator.Equal, _cleanupExtensionMessage);
             query.NoLock = true;
 
-            // Presumably served by a lookup plugin that replaces the value; FirstOrDefault returns
-            // null when nothing comes back and the next line then throws.
+            // Presumably served by a lookup plugin that replaces the value. When no record answers,
+            // nothing reports out-of-date components.
             EntityCollection results = service.RetrieveMultiple(query);
             Entity result = results.Entities.FirstOrDefault();
+            if (result == null)
+                return false;
 
             var json = result.GetAttributeValue<string>(_valueField);
             ComponentValidationResponse response = ToObjectFromJSON<ComponentValidationResponse>(json);
