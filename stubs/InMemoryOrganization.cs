@@ -3,7 +3,6 @@
 // serves the calls this project makes, on those records.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.ServiceModel;
@@ -212,9 +211,7 @@ namespace Stubs
                 case ConditionOperator.In:
                     return condition.Values.Any(wanted => SameValue(value, Plain(wanted)));
                 case ConditionOperator.OnOrAfter:
-                    // The form sends the date as a short date string in the local culture.
-                    object bound = condition.Values[0];
-                    DateTime day = bound is DateTime ? (DateTime)bound : DateTime.Parse(bound.ToString(), CultureInfo.CurrentCulture);
+                    DateTime day = (DateTime)condition.Values[0];
                     return value is DateTime && ((DateTime)value).Date >= day.Date;
                 default:
                     throw new NotSupportedException("The organisation stand-in does not serve the " + condition.Operator + " condition.");

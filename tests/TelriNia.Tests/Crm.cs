@@ -34,9 +34,10 @@ namespace TelriNia.Tests
         }
 
         /// <summary>
-        /// A completed activity: the record of its own type and its activitypointer row.
+        /// A completed activity: the record of its own type and its activitypointer row. A null
+        /// end leaves actualend without a value.
         /// </summary>
-        public static void Activity(InMemoryOrganization org, string type, string subject, DateTime end, EntityReference regarding, string partyField = null, params EntityReference[] parties)
+        public static void Activity(InMemoryOrganization org, string type, string subject, DateTime? end, EntityReference regarding, string partyField = null, params EntityReference[] parties)
         {
             Entity activity = new Entity(type);
             activity["subject"] = subject;

@@ -106,6 +106,19 @@ namespace TelriNia.Tests
         }
 
         [Fact]
+        public void StartProcessReportsAFailedActivityQuery()
+        {
+            // The organisation stand-in faults on a query of an entity that holds no record.
+            InMemoryOrganization org = InMemoryOrganization.Create();
+
+            LastActivityProcess form = StartProcess(org);
+
+            Assert.Equal("Error: Could not find an entity with name activitypointer.", Crm.Field<System.Windows.Forms.Label>(form, "lblProgress").Text);
+            Assert.Contains(Crm.LogLines(), line => line.StartsWith("0, Error,Could not find an entity with name activitypointer."));
+            form.Dispose();
+        }
+
+        [Fact]
         public void StartProcessWithPowerPackConfigurationStopsBeforeUpdating()
         {
             InMemoryOrganization org = InMemoryOrganization.Create();

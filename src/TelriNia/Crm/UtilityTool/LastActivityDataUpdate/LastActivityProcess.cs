@@ -196,8 +196,9 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
            
             try
             {
-                //Create an Organization service proxy.
-                using (_serviceProxy = ServerConnection.GetOrganizationProxy(serverConfig))
+                //Create an Organization service proxy. It stays open for Start Process and is
+                //disposed with the form.
+                _serviceProxy = ServerConnection.GetOrganizationProxy(serverConfig);
                 {
                     //This statement is required to enable early-bound type support.
                     _serviceProxy.EnableProxyTypes();
@@ -310,9 +311,9 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 QEactivitypointer.Criteria.AddCondition("activitytypecode", ConditionOperator.In, _activityTypeCode.ToArray());
                 if (chkActualEnd.Checked)
                 {
-                    // The date filter is sent as a short date string in the local culture,
-                    // compared on or after midnight of the picked day.
-                    QEactivitypointer.Criteria.AddCondition("actualend", ConditionOperator.OnOrAfter, dtpActualEnd.Value.Date.ToShortDateString());
+                    // The date filter is sent as a date, compared on or after midnight of the
+                    // picked day.
+                    QEactivitypointer.Criteria.AddCondition("actualend", ConditionOperator.OnOrAfter, dtpActualEnd.Value.Date);
                 }
                 // Activities are read oldest actualend first. Each one overwrites the
                 // last-activity fields of its related records, so when the run ends every record
@@ -348,6 +349,12 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
 
                         foreach (Entity _activity in _activityCollection.Entities)
                         {
+                            // Close cancels the worker; the run stops before the next activity.
+                            if (_bckgroundWorker.CancellationPending)
+                            {
+                                e.Cancel = true;
+                                return;
+                            }
                             totalActivities++;
                             totalRecordCounter++;
                             // Each activity is fetched again by id from its own entity so that
@@ -464,13 +471,14 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 if (ex.InnerException != null)
                 {
                     // Any failure ends the whole run, and pages not yet read are skipped. The
-                    // completed handler still runs.
+                    // failure is passed on to the completed handler, which shows it.
                     WriteLog("0, Error," + ex.Message + "\n" + ex.InnerException.Message + "\n, Funcation: ProcessTheRecords");
                 }
                 else
                 {
                     WriteLog("0, Error," + ex.Message + ", Funcation: ProcessTheRecords");
                 }
+                throw;
             }
             finally
             {
@@ -554,13 +562,14 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             bool Exists = true;
             try
             {
-                // Any retrieve failure, for example a deleted activity, yields null.
+                // Any retrieve failure, for example a deleted activity, is logged and yields null.
                 // EntitiesForLastActivity then returns an empty list and the activity is skipped.
                 Entity retrievedEntity = _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet(attributes.Split(',')));
                 return retrievedEntity;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                WriteLog("0, Error," + ex.Message + ", Funcation: GetEntityWithId");
                 return null;
             }
         }
@@ -762,8 +771,8 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                         _serviceProxy.Update(retrievedEntity);
 
                         // For a contact, the parent account or contact given in parentcustomerid
-                        // is written with the same text and the parsed date variable. The parent's
-                        // own state is not read first.
+                        // is written with the same text and, when it was parsed, the date. The
+                        // parent's own state is not read first.
                         if (entityToUpdate.LogicalName == "contact")
                         {
                             EntityReference parentCustomer = null;
@@ -775,7 +784,8 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                                     Entity parentCustomerToUpdate = new Entity(parentCustomer.LogicalName);
                                     parentCustomerToUpdate.Id = parentCustomer.Id;
                                     parentCustomerToUpdate.Attributes["po_lastactivity"] = lastActivity;
-                                    parentCustomerToUpdate.Attributes["po_lastactivitydate"] = checkForDate;
+                                    if (checkForDate != DateTime.MinValue)
+                                        parentCustomerToUpdate.Attributes["po_lastactivitydate"] = checkForDate;
                                     _serviceProxy.Update(parentCustomerToUpdate);
                                 }
                             }
@@ -1024,7 +1034,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                     //Get Organization details
                     OrganizationDetail org = GetOrganizationDetails(orgId);
                     // Throwing here skips the license check and the worker start. The catch below
-                    // only logs the message.
+                    // shows and logs the message.
                     if (org == null)
                         throw new Exception("Unable to retrieve Organization Details");
 
@@ -1116,6 +1126,8 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             }
             catch (Exception ex)
             {
+                lblInitialMessage.Visible = true;
+                lblInitialMessage.Text = ex.Message;
                 WriteLog("1, Error," + ex.Message);
             }
         }
@@ -1232,8 +1244,8 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
 
         private void btnProcessClose_Click(object sender, EventArgs e)
         {
-            // Requests cancellation before the form is disposed. ProcessTheRecords does not check
-            // for cancellation.
+            // Requests cancellation before the form is disposed. ProcessTheRecords checks for it
+            // before each activity.
             if (_bckgroundWorker != null)
                 _bckgroundWorker.CancelAsync();
             this.Dispose();
@@ -1253,12 +1265,12 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
 
         /// <summary>
         /// Runs when ProcessTheRecords ends, whether it reached the last page or stopped in its
-        /// catch. In both cases the completed message is shown.
+        /// catch. The completed message is shown only for a run that did not fail.
         /// </summary>
         private void bgw_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             pbProcess.Value = 0;
-            lblProgress.Text = string.Format("Process has been completed successfully.");
+            lblProgress.Text = e.Error == null ? string.Format("Process has been completed successfully.") : "Error: " + e.Error.Message;
             lblPercentage.Visible = false;
             btnStartProcess.Enabled = true;
             btnOpenFile.Enabled = true;
@@ -1291,6 +1303,10 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (_serviceProxy != null))
+            {
+                _serviceProxy.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -128,10 +128,8 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             // party-list columns are read from it.
                             straActivityType = records.Attributes["activitytypecode"].ToString();
                             Entity entityWithLastActivity = null;
-                            // Cast without a check: an activity row lacking "actualend" throws
-                            // here, and the catch at the end of ProcessTheRecords logs it and
-                            // abandons all remaining pages, not just this row.
-                            DateTime actualEnd = (DateTime)records.Attributes["actualend"];
+                            // An activity row lacking "actualend" gives the default date here.
+                            DateTime actualEnd = records.GetAttributeValue<DateTime>("actualend");
                             switch (straActivityType)
                             {
                                 #region Email Columns
@@ -285,8 +283,8 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
         }
 
         /// <summary>
-        /// Returns null on any failure, such as a column name not valid for the entity, so callers
-        /// must handle null rather than an exception.
+        /// Logs any failure, such as a column name not valid for the entity, and returns null, so
+        /// callers must handle null rather than an exception.
         /// </summary>
         private Entity GetEntityWithId(Guid recordId, string EntityName, string attributes)
         {
@@ -299,8 +297,9 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                WriteLog("0, Error," + ex.Message + ", Funcation: GetEntityWithId");
                 return null;
             }
         }
