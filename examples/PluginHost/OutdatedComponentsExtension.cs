@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Serialization.Json;
-using System.Text;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
 using TelriNia.Xrm.Common;
@@ -28,16 +25,11 @@ namespace TelriNia.Examples.PluginHost
         {
             QueryExpression query = new QueryExpression(_parameters["ComponentEntity"]);
             query.Criteria.AddCondition(_parameters["OutdatedField"], ConditionOperator.Equal, true);
-            ComponentValidationResponse response = new ComponentValidationResponse
+            return ToJSON(new ComponentValidationResponse
             {
                 AnyExist = svc.RetrieveMultiple(query).Entities.Count > 0,
                 Success = true
-            };
-            using (MemoryStream ms = new MemoryStream())
-            {
-                new DataContractJsonSerializer(typeof(ComponentValidationResponse)).WriteObject(ms, response);
-                return Encoding.UTF8.GetString(ms.ToArray());
-            }
+            });
         }
     }
 }

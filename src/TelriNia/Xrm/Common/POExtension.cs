@@ -21,7 +21,14 @@ namespace TelriNia.Xrm.Common
         /// </summary>
         public static string ReportError(string strMessage)
         {
-            ComponentValidationResponse response = new ComponentValidationResponse { Success = false, ErrorMessage = strMessage };
+            return ToJSON(new ComponentValidationResponse { Success = false, ErrorMessage = strMessage });
+        }
+
+        /// <summary>
+        /// The answer as the JSON text that ComponentValidator reads.
+        /// </summary>
+        protected static string ToJSON(ComponentValidationResponse response)
+        {
             using (MemoryStream ms = new MemoryStream())
             {
                 DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(ComponentValidationResponse));
