@@ -86,7 +86,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 int QueryCount = 5000;
                 int iQueryCountPageNumber = 1;
                 
-                string straActivityType = string.Empty;
+                string activityTypeCode = string.Empty;
                 string lastActivity= string.Empty;
 
                 string[] _activityAttributes;
@@ -110,7 +110,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 recordquery.PageInfo.PageNumber = iQueryCountPageNumber;
                 recordquery.PageInfo.PagingCookie = null;
 
-                List<EntityReference> regObjectId = new List<EntityReference>();
+                List<EntityReference> _entityToUpdate = new List<EntityReference>();
                 #endregion Retrieve Close activies
 
                 while (true)
@@ -120,17 +120,17 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                     #region Update Record which are opened
                     if (retrieved.Entities != null)
                     {
-                        foreach (Entity records in retrieved.Entities)
+                        foreach (Entity _activity in retrieved.Entities)
                         {
                             totalActivities = totalActivities + 1;
-                            Guid _recordId = new Guid(records.Attributes["activityid"].ToString());
+                            Guid _recordId = new Guid(_activity.Attributes["activityid"].ToString());
                             // Type code text decides which activity entity is fetched and which
                             // party-list columns are read from it.
-                            straActivityType = records.Attributes["activitytypecode"].ToString();
+                            activityTypeCode = _activity.Attributes["activitytypecode"].ToString();
                             Entity entityWithLastActivity = null;
                             // An activity row lacking "actualend" gives the default date here.
-                            DateTime actualEnd = records.GetAttributeValue<DateTime>("actualend");
-                            switch (straActivityType)
+                            DateTime actualEnd = _activity.GetAttributeValue<DateTime>("actualend");
+                            switch (activityTypeCode)
                             {
                                 #region Email Columns
                                 case "email":
@@ -141,46 +141,46 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                                     // the specific activity is fetched again with the columns it
                                     // needs. A null result (fetch failed) yields an empty list, so
                                     // nothing is updated for this row.
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + emailAttributes);
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + emailAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
 
                                 #region Appointment Columns
                                 case "appointment":
                                     // Appointment columns requiredattendees, optionalattendees
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + appointmentAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + appointmentAttributes);
                                     _activityAttributes = appointmentAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
 
                                 #region Fax Columns
                                 case "fax":
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + faxAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + faxAttributes);
                                     _activityAttributes = faxAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);                                   
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);                                   
                                     break;
                                 #endregion
                                 #region Letter Columns
                                 case "letter":
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + letterAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + letterAttributes);
                                     _activityAttributes = letterAttributes.Split(',');
-                                    regObjectId =  EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate =  EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
                                 #region Phonecall Columns
                                 case "phonecall":
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + phoneCallAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + phoneCallAttributes);
                                     _activityAttributes = phoneCallAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
                                 #region Service Appointment Columns
                                 case "serviceappointment":
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + serviceAppointmentAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + serviceAppointmentAttributes);
                                     _activityAttributes = serviceAppointmentAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
                                 #region Task Columns
@@ -188,39 +188,39 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                                     // Task has no party-list columns, so only the regarding object
                                     // is collected; taskAttributes is "" and splits to one empty
                                     // name, which Contains never finds.
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon");
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon");
                                     _activityAttributes = taskAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
                                 #region Campiagn Response Columns
                                 case "campaignresponse":
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + campaignresponseAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + campaignresponseAttributes);
                                     _activityAttributes = campaignresponseAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                 #endregion
                                 #region Reccuring Appointment master
                                 case "recurringappointmentmaster":
                                     // Recurring appointment columns requiredattendees, optionalattendees
-                                    entityWithLastActivity = GetEntityWithId(_recordId, straActivityType, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + recurringappointmentmasterAttributes);
+                                    entityWithLastActivity = GetEntityWithId(_recordId, activityTypeCode, "subject,statecode,modifiedon,regardingobjectid,actualend,createdon," + recurringappointmentmasterAttributes);
                                     _activityAttributes = recurringappointmentmasterAttributes.Split(',');
-                                    regObjectId = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
+                                    _entityToUpdate = EntitiesForLastActivity(entityWithLastActivity, ref lastActivity, ref lastActivityDate, _activityAttributes);
                                     break;
                                     #endregion
                             }
 
                             #region If there are more than one person availeble than check for each and every entity if it needs to be change
-                            // regObjectId keeps its value from the previous row if the switch
+                            // _entityToUpdate keeps its value from the previous row if the switch
                             // matches no case, so an unmatched type would re-update the previous
                             // activity's records with the previous text and date.
-                            if (regObjectId != null)
+                            if (_entityToUpdate != null)
                             {
-                                if (regObjectId.Count > 0)
+                                if (_entityToUpdate.Count > 0)
                                 {
-                                    foreach (EntityReference _regBW in regObjectId)
+                                    foreach (EntityReference _erToUpdate in _entityToUpdate)
                                     {
-                                            UpdateEntityRecord(_regBW, lastActivity, lastActivityDate);
+                                            UpdateEntityRecord(_erToUpdate, lastActivity, lastActivityDate);
                                         
 
                                     }
@@ -314,7 +314,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
         /// </summary>
         private List<EntityReference> EntitiesForLastActivity(Entity entity, ref string lastActivity, ref string lastActivityDate, string[] attributes)
         {
-            List<EntityReference> regObjectId = new List<EntityReference>();
+            List<EntityReference> _entityToUpdate = new List<EntityReference>();
             try
             {
                 EntityReference regObjectIdRecord = null;
@@ -329,7 +329,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                         // regarding types, for example systemuser parties, are skipped.
                         if (EntitiesAllow(regObjectIdRecord.LogicalName))
                         {
-                            regObjectId.Add(regObjectIdRecord);
+                            _entityToUpdate.Add(regObjectIdRecord);
                         }
                     }
                     #endregion all contact record regaring objs
@@ -371,19 +371,19 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             // Party-list columns come back as an EntityCollection of activityparty
                             // rows; each row's "partyid" points to the actual account, contact,
                             // lead or other party.
-                            EntityCollection _enpArtList = (EntityCollection)entity.Attributes[attributes[i]];
-                            foreach (Entity _ptnt in _enpArtList.Entities)
+                            EntityCollection _partyList = (EntityCollection)entity.Attributes[attributes[i]];
+                            foreach (Entity _entity in _partyList.Entities)
                             {
-                                if (_ptnt.Contains("partyid"))
+                                if (_entity.Contains("partyid"))
                                 {
-                                    EntityReference tempEntityForLastActivity = new EntityReference();
-                                    tempEntityForLastActivity = (EntityReference)_ptnt.Attributes["partyid"];
-                                    if (EntitiesAllow(tempEntityForLastActivity.LogicalName))
+                                    EntityReference entityRef = new EntityReference();
+                                    entityRef = (EntityReference)_entity.Attributes["partyid"];
+                                    if (EntitiesAllow(entityRef.LogicalName))
                                     {
                                         // Duplicates are kept: a contact that is both regarding
                                         // object and recipient is added twice and updated twice
                                         // with the same values.
-                                        regObjectId.Add(tempEntityForLastActivity);
+                                        _entityToUpdate.Add(entityRef);
                                     }
                                 }
                             }
@@ -396,7 +396,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             {
                 WriteLog("0, Error," + ex.Message + ", Funcation: EntitiesForLastActivity");
             }
-            return regObjectId;
+            return _entityToUpdate;
         }
 
         /// <summary>
@@ -407,7 +407,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
         private List<EntityReference> EntitiesForLastActivity(Entity entity)
         {
 
-            List<EntityReference> regObjectId = new List<EntityReference>();
+            List<EntityReference> _entityToUpdate = new List<EntityReference>();
             string[] _activityAttributes;
             try
             {
@@ -423,7 +423,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                     regObjectIdRecord = (EntityReference)entity.Attributes["regardingobjectid"];
                     if (EntitiesAllow(regObjectIdRecord.LogicalName))
                     {
-                        regObjectId.Add(regObjectIdRecord);
+                        _entityToUpdate.Add(regObjectIdRecord);
                     }
                 }
                 #endregion all contact record regaring objs
@@ -433,16 +433,16 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 {
                     if (entity.Attributes.Contains(_activityAttributes[i]))
                     {
-                        EntityCollection _enpArtList = (EntityCollection)entity.Attributes[_activityAttributes[i]];
-                        foreach (Entity _ptnt in _enpArtList.Entities)
+                        EntityCollection _partyList = (EntityCollection)entity.Attributes[_activityAttributes[i]];
+                        foreach (Entity _entity in _partyList.Entities)
                         {
-                            if (_ptnt.Contains("partyid"))
+                            if (_entity.Contains("partyid"))
                             {
-                                EntityReference tempEntityForLastActivity = new EntityReference();
-                                tempEntityForLastActivity = (EntityReference)_ptnt.Attributes["partyid"];
-                                if (EntitiesAllow(tempEntityForLastActivity.LogicalName))
+                                EntityReference entityRef = new EntityReference();
+                                entityRef = (EntityReference)_entity.Attributes["partyid"];
+                                if (EntitiesAllow(entityRef.LogicalName))
                                 {
-                                    regObjectId.Add(tempEntityForLastActivity);
+                                    _entityToUpdate.Add(entityRef);
                                 }
                             }
                         }
@@ -455,7 +455,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 throw ex;
             }
 
-            return regObjectId;
+            return _entityToUpdate;
         }
 
         /// <summary>
