@@ -734,7 +734,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 {
                     attributes = new string[] { "statecode", "po_lastactivity", "po_lastactivitydate" };
                 }
-                int statusCode = 0;
+                int stateCode = 0;
 
                 string entityName = entityToUpdate.Name;
                 Entity retrievedEntity = _serviceProxy.Retrieve(entityToUpdate.LogicalName, entityToUpdate.Id,
@@ -744,14 +744,14 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 {
                     if (retrievedEntity.Attributes.Contains("statecode"))
                     {
-                        // A record whose statecode was not returned keeps statusCode 0 and is
+                        // A record whose statecode was not returned keeps stateCode 0 and is
                         // treated as active.
-                        statusCode = retrievedEntity.GetAttributeValue<OptionSetValue>("statecode").Value;
+                        stateCode = retrievedEntity.GetAttributeValue<OptionSetValue>("statecode").Value;
                     }
 
                     // Only records in state 0 are written, and the other records are skipped
                     // without a log line.
-                    if (statusCode == 0)
+                    if (stateCode == 0)
                     {
                         // The text is cut to its first 100 characters before it is stored. A
                         // 130-character label keeps characters 0 to 99.
@@ -1231,8 +1231,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                     LogicalName = "pola_lastactivityconfiguration"
                 };
 
-                RetrieveEntityResponse retrieveAccountEntityResponse =
-                    (RetrieveEntityResponse)_serviceProxy.Execute(retrieveEntityRequest);
+                _serviceProxy.Execute(retrieveEntityRequest);
                 isPowerPack = true;
             }
             catch (Exception ex)
