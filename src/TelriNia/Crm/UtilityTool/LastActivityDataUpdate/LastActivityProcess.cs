@@ -16,7 +16,6 @@ using System.ServiceModel;
 using Microsoft.Xrm.Sdk.Metadata;
 using System.Text.RegularExpressions;
 using System.Text;
-using Microsoft.Xrm.Sdk.Messages;
 using System.Linq;
 using Microsoft.Crm.Sdk.Messages;
 
@@ -202,11 +201,6 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 {
                     //This statement is required to enable early-bound type support.
                     _serviceProxy.EnableProxyTypes();
-
-                    OrganizationServiceContext orgContext = new OrganizationServiceContext(_serviceProxy);
-
-                    //cast proxy back to IOrganizationService for use within SDK methods
-                    IOrganizationService service = (IOrganizationService)_serviceProxy;
 
                     // The add-on counts as installed when the account entity has the
                     // po_lastactivity attribute.
@@ -542,13 +536,11 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
         #region GetEntityWithId
         private Entity GetEntityWithId(Guid recordId, string EntityName)
         {
-            bool Exists = true;
             try
             {
                 // Returns null on any failure instead of throwing, so callers must handle a
                 // missing record.
-                Entity retrievedEntity = _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet("statuscode", "po_lastactivity", "po_lastactivitydate"));
-                return retrievedEntity;
+                return _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet("statuscode", "po_lastactivity", "po_lastactivitydate"));
             }
             catch (Exception)
             {
@@ -559,13 +551,11 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
 
         private Entity GetEntityWithId(Guid recordId, string EntityName, string attributes)
         {
-            bool Exists = true;
             try
             {
                 // Any retrieve failure, for example a deleted activity, is logged and yields null.
                 // EntitiesForLastActivity then returns an empty list and the activity is skipped.
-                Entity retrievedEntity = _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet(attributes.Split(',')));
-                return retrievedEntity;
+                return _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet(attributes.Split(',')));
             }
             catch (Exception ex)
             {
@@ -634,8 +624,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             {
                                 if (_entity.Contains("partyid"))
                                 {
-                                    EntityReference entityRef = new EntityReference();
-                                    entityRef = (EntityReference)_entity.Attributes["partyid"];
+                                    EntityReference entityRef = (EntityReference)_entity.Attributes["partyid"];
                                     if (EntitiesAllow(entityRef.LogicalName) && !_entityToUpdate.Contains(entityRef))
                                     {
                                         _entityToUpdate.Add(entityRef);
@@ -693,8 +682,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                         {
                             if (_entity.Contains("partyid"))
                             {
-                                EntityReference entityRef = new EntityReference();
-                                entityRef = (EntityReference)_entity.Attributes["partyid"];
+                                EntityReference entityRef = (EntityReference)_entity.Attributes["partyid"];
                                 if (EntitiesAllow(entityRef.LogicalName))
                                 {
                                     _entityToUpdate.Add(entityRef);
@@ -759,7 +747,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             lastActivity = lastActivity.Substring(0, 100);
 
                         retrievedEntity.Attributes["po_lastactivity"] = lastActivity;
-                        DateTime checkForDate = new DateTime();
+                        DateTime checkForDate;
                         // The date travels as a string and is parsed back with the current
                         // culture. When parsing fails the date field is left out of the update and
                         // only the text is written.
@@ -1173,8 +1161,6 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
         /// </summary>
         private EntityCollection checkConfig(ConfigEntityInfo configInfo, IOrganizationService service)
         {
-            EntityCollection retrieveResults = new EntityCollection { };
-
             // Set up some filter criteria.
             ConditionExpression nameCondition = new ConditionExpression();
             nameCondition.AttributeName = configInfo.NameField;
@@ -1189,9 +1175,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             configQuery.ColumnSet.AllColumns = true;
             configQuery.Criteria.AddFilter(nameFilter);
 
-            retrieveResults = service.RetrieveMultiple(configQuery);
-
-            return retrieveResults;
+            return service.RetrieveMultiple(configQuery);
         }
 
         private bool entityExists(ConfigEntityInfo configInfo, IOrganizationService service)
@@ -1209,7 +1193,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 RetrieveEntityResponse entityResponse =
                     (RetrieveEntityResponse)service.Execute(entityRequest);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -1234,7 +1218,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                 _serviceProxy.Execute(retrieveEntityRequest);
                 isPowerPack = true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 isPowerPack = false;
             }

@@ -128,8 +128,6 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             // party-list columns are read from it.
                             activityTypeCode = _activity.Attributes["activitytypecode"].ToString();
                             Entity entityWithLastActivity = null;
-                            // An activity row lacking "actualend" gives the default date here.
-                            DateTime actualEnd = _activity.GetAttributeValue<DateTime>("actualend");
                             switch (activityTypeCode)
                             {
                                 #region Email Columns
@@ -270,9 +268,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             try
             {
 
-                Entity res = _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet("statuscode", "po_lastactivity","po_lastactivitydate"));
-
-                return res;
+                return _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet("statuscode", "po_lastactivity","po_lastactivitydate"));
 
 
             }
@@ -291,9 +287,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             try
             {
 
-                Entity res = _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet(attributes.Split(',')));
-
-                return res;
+                return _serviceProxy.Retrieve(EntityName, recordId, new ColumnSet(attributes.Split(',')));
 
 
             }
@@ -376,8 +370,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                             {
                                 if (_entity.Contains("partyid"))
                                 {
-                                    EntityReference entityRef = new EntityReference();
-                                    entityRef = (EntityReference)_entity.Attributes["partyid"];
+                                    EntityReference entityRef = (EntityReference)_entity.Attributes["partyid"];
                                     if (EntitiesAllow(entityRef.LogicalName))
                                     {
                                         // Duplicates are kept: a contact that is both regarding
@@ -438,8 +431,7 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
                         {
                             if (_entity.Contains("partyid"))
                             {
-                                EntityReference entityRef = new EntityReference();
-                                entityRef = (EntityReference)_entity.Attributes["partyid"];
+                                EntityReference entityRef = (EntityReference)_entity.Attributes["partyid"];
                                 if (EntitiesAllow(entityRef.LogicalName))
                                 {
                                     _entityToUpdate.Add(entityRef);
@@ -486,7 +478,6 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
 
                         fetchedEntity.Attributes["po_lastactivity"] = lastActivity;
                         DateTime resultdate;
-                        resultdate = new DateTime();
                         // The date was turned into text with the current culture and is parsed
                         // back the same way; if parsing fails, the date column keeps its old value
                         // while "po_lastactivity" is still written.
@@ -626,12 +617,9 @@ namespace TelriNia.Crm.UtilityTool.LastActivityDataUpdate
             {
 
 
-                LastActivityRecords app = new LastActivityRecords();
-
                 System.Windows.Forms.Application.EnableVisualStyles();
                 System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
-                // The form, not Run, drives the work; the LastActivityRecords instance created
-                // above is not used by this code.
+                // The form, not Run, drives the work.
                 System.Windows.Forms.Application.Run(new LastActivityProcess());
 
             }
